@@ -78,7 +78,7 @@ namespace Obravel.Serializer
             
             var datamembers = new List<CachedProperty<DataMemberAttribute>>();
 
-            datamembers = datamembers.OrderBy(x => x.AttributeT.Order).ToList();
+            PropertyInfos = PropertyInfos.OrderBy(x => x.AttributeT.Order).ToList();
 
             for (var i = 0; i < PropertyInfos.Count; i++)
             {

@@ -36,6 +36,15 @@ namespace Obravel.Serializer.Tests
             public Child Child { get; set; }
         }
 
+        public class OutOfOrder : IBaseDTO
+        {
+            [DataMember(Name = "1", Order = 1)]
+            public string Name { get; set; }
+
+            [DataMember(Name = "0", Order = 0)]
+            public int Age { get; set; }
+        }
+
         public class Required : IBaseDTO
         {
             [DataMember(Name = "0", Order = 0, IsRequired = true)]
@@ -65,6 +74,15 @@ namespace Obravel.Serializer.Tests
             Assert.Null(parent.Note);
             Assert.Equal(42, parent.Child.Age);
             Assert.Equal("Ann", parent.Child.Name);
+        }
+
+        [Fact]
+        public void MembersDeclaredOutOfOrderReadBack()
+        {
+            var person = (OutOfOrder) RoundTrip(new OutOfOrder {Name = "Ann", Age = 42});
+
+            Assert.Equal("Ann", person.Name);
+            Assert.Equal(42, person.Age);
         }
 
         [Fact]
