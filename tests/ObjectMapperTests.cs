@@ -29,5 +29,18 @@ namespace Obravel.Serializer.Tests
             Assert.Equal(new Dictionary<byte, object> {{0, 42}, {1, "Ann"}}, dictionary);
             Assert.Throws<FormatException>(() => mapper.ToDictionary(new NotByte()));
         }
+
+        [Fact]
+        public void GetSetsEachMemberFromItsKeyAndLeavesMissingKeysAsConstructed()
+        {
+            var dictionary = mapper.ToDictionary(new SerializerTests.Child {Age = 42, Name = "Ann"});
+            var child = mapper.Get<SerializerTests.Child>(dictionary);
+
+            Assert.Equal(42, child.Age);
+            Assert.Equal("Ann", child.Name);
+
+            dictionary.Remove(1);
+            Assert.Equal("none", mapper.Get<SerializerTests.Child>(dictionary).Name);
+        }
     }
 }

@@ -1,6 +1,6 @@
 /*
- * Maps DTOs to the message protocol's dictionary form, keyed by the number held in each DataMember
- * Name, and offers a static shortcut for binary writing.
+ * Maps DTOs to and from the message protocol's dictionary form, keyed by the number held in each
+ * DataMember Name, and offers a static shortcut for binary writing.
  */
 #region
 
@@ -26,7 +26,14 @@ namespace Obravel.Serializer.Methods
 
         public void SetObjectFromDictionary<T>(Dictionary<byte, object> dictionary, T dto) where T : IBaseDTO
         {
-            throw new NotSupportedException();
+            // The reverse of ToDictionary: a key that the dictionary lacks leaves the property as
+            // the constructor set it.
+            foreach (var propertyInfo in dto.GetType().GetCachedProperties<DataMemberAttribute>())
+            {
+                object value;
+                if (dictionary.TryGetValue(byte.Parse(propertyInfo.AttributeT.Name), out value))
+                    propertyInfo.SetValue(dto, value);
+            }
         }
 
         Dictionary<byte, object> IObjectMapper.ToDictionary<T>(T data)
