@@ -22,7 +22,7 @@ namespace Obravel.Extentions
         {
             return (List<CachedProperty<TAttribute>>) CachedProperties.GetOrAdd(
                 Tuple.Create(type, typeof (TAttribute)),
-                key => type.GetProperties()
+                key => key.Item1.GetProperties()
                     .Select(p => new CachedProperty<TAttribute>(p, p.GetCustomAttribute<TAttribute>()))
                     .Where(p => p.AttributeT != null)
                     .ToList());
