@@ -50,9 +50,9 @@ namespace Obravel.Serializer
 
             for (var i = 0; i < PropertyInfos.Count; i++)
             {
-                // The bit is looked up by the member's Order value, not by its position in the
-                // list. A cleared bit leaves the property as the parameterless constructor set it.
-                if (!bits[PropertyInfos[i].AttributeT.Order])
+                // The bit is looked up by the member's position in the ordered list, as WriteData
+                // writes it. A cleared bit leaves the property as the constructor set it.
+                if (!bits[i])
                 {
                     if (PropertyInfos[i].AttributeT.IsRequired)
                         throw new Exception(string.Format("Property {0} must have a value.",
@@ -70,7 +70,7 @@ namespace Obravel.Serializer
 
         public override void WriteData(BinaryWriter writer, T data)
         {
-            var PropertyInfos = data.GetType().GetCachedProperties<DataMemberAttribute>();
+            var PropertyInfos = typeof (T).GetCachedProperties<DataMemberAttribute>();
             var propertyHasValues = new bool[PropertyInfos.Count];
 
             if(PropertyInfos.Count <= 0)
@@ -94,7 +94,7 @@ namespace Obravel.Serializer
                     {
                         //Default value is not written
                         var defaultValue = Activator.CreateInstance(datamember.PropertyInfo.PropertyType);
-                        if (value.Equals(defaultValue))
+                        if (Equals(value, defaultValue))
                         {
                             propertyHasValues[i] = false;
                             continue;
@@ -167,10 +167,11 @@ namespace Obravel.Serializer
 
 
         /// <summary>
-        /// Counts set bits up to the first cleared one to learn how many extra bytes follow. It
-        /// then gathers the rest of that byte and the extra bytes into one array. For the 10-member
-        /// mask: the count is 1, odd = 8 - 2 = 6 and the size is 14. Bits 2 to 7 fill indexes 0 to
-        /// 5 and the next byte fills 6 to 13, so the flags sit at 0 to 9.
+        /// Counts set bits up to the first cleared one to learn how many extra bytes follow, less
+        /// those the count itself filled. It then gathers the rest of that byte and the extra bytes
+        /// into one array. For the 10-member mask: the count is 1, odd = 7 - 1 = 6 and the size is
+        /// 14. Bits 2 to 7 fill indexes 0 to 5 and the next byte fills 6 to 13, so the flags sit at
+        /// 0 to 9.
         /// </summary>
         public BitArray ReadMask(BinaryReader reader)
         {
@@ -182,7 +183,7 @@ namespace Obravel.Serializer
 
             while (mask_run)
             {
-                var mask = new BitArray(reader.ReadBytes(1));
+                var mask = new BitArray(new[] {reader.ReadByte()});
                 for (var i = 0; i < mask.Count; i++)
                 {
                     if (mask[i])
@@ -193,8 +194,8 @@ namespace Obravel.Serializer
 
                     mask_run = false;
 
-                    var odd = 8 - (mask_length + 1)%8;
-                    propertyHasValuesBitArray = new BitArray(mask_length*8 + odd);
+                    var odd = 7 - mask_length%8;
+                    propertyHasValuesBitArray = new BitArray((mask_length - mask_length/8)*8 + odd);
 
                     i++;
 
@@ -209,7 +210,7 @@ namespace Obravel.Serializer
 
             if (mask_length > 0)
             {
-                var tempBitArray = new BitArray(reader.ReadBytes(mask_length));
+                var tempBitArray = new BitArray(reader.ReadBytes(mask_length - mask_length/8));
 
                 if (tempBitArray.Length != propertyHasValuesBitArray.Length - j)
                     throw new Exception(string.Format(@"Different length, bits.Length={0}, propertyHasValues={1}",

@@ -45,6 +45,21 @@ namespace Obravel.Serializer.Tests
             public int Age { get; set; }
         }
 
+        public class Unordered : IBaseDTO
+        {
+            [DataMember(Name = "0")]
+            public int? Age { get; set; }
+
+            [DataMember(Name = "1")]
+            public string Name { get; set; }
+        }
+
+        public class Grown : Child
+        {
+            [DataMember(Name = "2", Order = 2)]
+            public int Height { get; set; }
+        }
+
         public class Required : IBaseDTO
         {
             [DataMember(Name = "0", Order = 0, IsRequired = true)]
@@ -74,15 +89,28 @@ namespace Obravel.Serializer.Tests
             Assert.Null(parent.Note);
             Assert.Equal(42, parent.Child.Age);
             Assert.Equal("Ann", parent.Child.Name);
+
+            stream = new MemoryStream();
+            ObjectMapper.Write(new BinaryWriter(stream), new Parent {Child = new Grown {Age = 42, Height = 180}});
+            stream.Position = 0;
+            typeof (Parent).ToObject(new BinaryReader(stream));
+            Assert.Equal(stream.Length, stream.Position);
+
+            Assert.Throws<EndOfStreamException>(() => typeof (Child).ToObject(new BinaryReader(new MemoryStream())));
         }
 
         [Fact]
-        public void MembersDeclaredOutOfOrderReadBack()
+        public void MembersOutOfOrderOrWithoutOrderReadBack()
         {
             var person = (OutOfOrder) RoundTrip(new OutOfOrder {Name = "Ann", Age = 42});
 
             Assert.Equal("Ann", person.Name);
             Assert.Equal(42, person.Age);
+
+            var unordered = (Unordered) RoundTrip(new Unordered {Name = "Ann"});
+
+            Assert.Null(unordered.Age);
+            Assert.Equal("Ann", unordered.Name);
         }
 
         [Fact]
