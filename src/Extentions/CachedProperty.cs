@@ -19,8 +19,6 @@ namespace Obravel.Extentions
 
         public TAttribute AttributeT { get; }
 
-        public Attribute Attribute => AttributeT;
-
         public object GetValue(object obj)
         {
             return PropertyInfo.GetValue(obj);

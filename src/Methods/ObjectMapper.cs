@@ -51,7 +51,7 @@ namespace Obravel.Serializer.Methods
                 // Each Name must parse as a byte from 0 to 255, or byte.Parse throws. Two members
                 // with the same number make Add throw. Unlike the binary writer, null and default
                 // values are kept here.
-                d.Add(byte.Parse(((DataMemberAttribute) propertyInfo.Attribute).Name),
+                d.Add(byte.Parse(propertyInfo.AttributeT.Name),
                     propertyInfo.PropertyInfo.GetValue(data, null));
             }
 
