@@ -15,7 +15,7 @@ namespace Obravel.Serializer
     {
         public static bool TryCreateType(Type type, out BaseDataType baseDataType)
         {
-            if (type.GetInterfaces().ToList().Contains(typeof (IBaseDTO)))
+            if (type.GetInterfaces().Contains(typeof (IBaseDTO)))
             {
                 var newType = typeof (IBaseDTODataType<>).MakeGenericType(type);
                 baseDataType = (BaseDataType) Activator.CreateInstance(newType);
