@@ -113,8 +113,6 @@ namespace Obravel.Serializer
                     continue;
                 }
 
-                //set propertyHasValues[i] to true;
-
                 propertyHasValues[i] = true;
 
                 // Present members are collected in flag order so that the data section lines up
